@@ -130,7 +130,7 @@ namespace ArchiveManager.Models
             PdfPage page = pdf.AddPage();
             page.Size = PdfSharp.PageSize.A4;
             using (System.Drawing.Image image = System.Drawing.Image.FromFile(FilePath))
-            using (XImage xImage = XImage.FromGdiPlusImage(image))
+            using (XImage xImage = XImage.FromFile(FilePath))
             using (XGraphics graphics = XGraphics.FromPdfPage(page))
             {
                 double width, height;
@@ -161,7 +161,7 @@ namespace ArchiveManager.Models
                 // The offsets centre the image; casting to int truncates each value to a whole
                 // point.
                 graphics.DrawImage(xImage,
-                    new System.Drawing.Rectangle(
+                    new XRect(
                         (int)((page.Width.Point - width) / 2),
                         (int)((page.Height.Point - height) / 2),
                         (int)width,

@@ -248,7 +248,7 @@ namespace ArchiveManager.ViewModels
                             {
                                 OpenBinder();
                             }
-                            else if (document.Category == FileCategory.Image)
+                            else if (document.Category == Models.DocumentCategory.Image)
                             {
                                 OpenImage(_folder, document);
                             }

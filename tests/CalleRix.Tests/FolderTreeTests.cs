@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ArchiveManager.Models;
+using ArchiveManager.ViewModels;
+using Xunit;
+
+namespace CalleRix.Tests
+{
+    public class FolderTreeTests
+    {
+        private static string[] Names(IEnumerable<DocumentViewModel> documents) =>
+            documents.Select(x => x.DisplayName).OrderBy(x => x).ToArray();
+
+        [Fact]
+        public void TreeLoadsSubFoldersAndBindersWithoutHiddenFolders()
+        {
+            using var t = new TempTree();
+            t.Dir("a/b");
+            t.Binder("stack");
+            t.Dir(".hidden");
+
+            var root = new RootFolder(t.Root);
+
+            Assert.Equal(new[] { "a", "stack" }, Names(root.SubFolders));
+            var a = root.SubFolders.Single(x => x.DisplayName == "a");
+            Assert.False(a.IsBinder);
+            Assert.Equal(new[] { "b" }, Names(a.SubFolders));
+            Assert.True(root.SubFolders.Single(x => x.DisplayName == "stack").IsBinder);
+        }
+
+        [Fact]
+        public void TagLookupsWalkTheTreeAndStopAtBinders()
+        {
+            using var t = new TempTree();
+            t.File("top.jpg");
+            t.File("a/inner.png");
+            t.File("a/movie.mp4");
+            t.Binder("a/stack");
+            t.Binder("a/stack/nested");
+
+            var root = new RootFolder(t.Root);
+
+            Assert.Equal(new[] { "inner.png", "top.jpg" }, Names(root.GetAllDocuments(DocumentCategory.Image, true)));
+            Assert.Equal(new[] { "top.jpg" }, Names(root.GetAllDocuments(DocumentCategory.Image, false)));
+            var binders = new List<FolderViewModel>();
+            root.FindAllBinders(binders);
+            Assert.Equal(new[] { "stack" }, Names(binders));
+        }
+
+        [Fact]
+        public void StackAndUnstackBuildingBlocksMoveFilesThroughABinder()
+        {
+            using var t = new TempTree();
+            string[] files = { t.File("p1.jpg", "1"), t.File("p2.jpg", "2") };
+            var root = new RootFolder(t.Root);
+
+            var binder = root.CreateBinder("p1");
+            Assert.True(binder.IsBinder);
+            Assert.Equal(2, binder.CopyFiles(files).Count);
+            files.ToList().ForEach(File.Delete);
+
+            string[] pages = binder.GetLocalDocuments().Select(x => x.FilePath).Where(x => Path.GetFileName(x) != "_binder_").ToArray();
+            Assert.Equal(new[] { "p1.jpg", "p2.jpg" }, Names(root.CopyFiles(pages)));
+            Assert.Equal("2", File.ReadAllText(files[1]));
+
+            binder.Delete();
+            Assert.False(Directory.Exists(binder.FilePath));
+            Assert.Empty(root.SubFolders);
+        }
+
+        [Fact]
+        public void FolderIsCreatedRenamedAndDeleted()
+        {
+            using var t = new TempTree();
+            var root = new RootFolder(t.Root);
+
+            var created = root.Create("new");
+            Assert.True(Directory.Exists(Path.Combine(t.Root, "new")));
+            Assert.Same(created, root.SubFolders.Single());
+
+            var renamed = (FolderViewModel)created.Rename("renamed");
+            Assert.False(Directory.Exists(created.FilePath));
+            Assert.True(Directory.Exists(Path.Combine(t.Root, "renamed")));
+            Assert.Same(renamed, root.SubFolders.Single());
+
+            renamed.Delete();
+            Assert.False(Directory.Exists(renamed.FilePath));
+            Assert.Empty(root.SubFolders);
+        }
+
+        [Fact]
+        public void PasteCopiesFilesAndFoldersWithBindersAndSkipsExistingNames()
+        {
+            using var t = new TempTree();
+            string photo = t.File("src/photo.jpg", "new");
+            string note = t.File("src/note.txt");
+            t.File("src/album/stack/page.jpg");
+            t.Binder("src/album/stack");
+            t.File("dest/photo.jpg", "old");
+            var dest = new RootFolder(t.Root).FindFolder(t.Dir("dest"));
+
+            var pasted = dest.CopyFiles(new[] { photo, note, Path.Combine(t.Root, "src/album") });
+
+            Assert.Equal(new[] { "album", "note.txt" }, Names(pasted));
+            Assert.Equal("old", File.ReadAllText(Path.Combine(t.Root, "dest/photo.jpg")));
+            var album = dest.SubFolders.Single(x => x.DisplayName == "album");
+            Assert.True(album.SubFolders.Single().IsBinder);
+            Assert.True(File.Exists(Path.Combine(t.Root, "dest/album/stack/page.jpg")));
+        }
+    }
+}
