@@ -38,8 +38,11 @@ namespace CalleRix.Tests
             t.File("a/movie.mp4");
             t.Binder("a/stack");
             t.Binder("a/stack/nested");
-
+            t.File("RECYCLE BIN/deleted.jpg");
+            t.Binder("RECYCLE BIN/deleted stack");
             var root = new RootFolder(t.Root);
+
+            new ArchiveManagerViewModel(root, root.FindFolder(Path.Combine(t.Root, "RECYCLE BIN")));
 
             Assert.Equal(new[] { "inner.png", "top.jpg" }, Names(root.GetAllDocuments(DocumentCategory.Image, true)));
             Assert.Equal(new[] { "top.jpg" }, Names(root.GetAllDocuments(DocumentCategory.Image, false)));
@@ -87,6 +90,28 @@ namespace CalleRix.Tests
             renamed.Delete();
             Assert.False(Directory.Exists(renamed.FilePath));
             Assert.Empty(root.SubFolders);
+        }
+
+        [Fact]
+        public void RenamedFolderTakesTheOldOnesPlaceAndABinderStaysABinder()
+        {
+            using var t = new TempTree();
+            t.Jpeg("album/page.jpg", 10, 10);
+            t.Binder("stack");
+            var root = new RootFolder(t.Root);
+            var album = root.SubFolders.Single(x => x.DisplayName == "album");
+            var stack = root.SubFolders.Single(x => x.DisplayName == "stack");
+
+            album.Rename("photos");
+            var renamedStack = stack.Rename("pile");
+            using var pdf = new PdfSharp.Pdf.PdfDocument();
+            root.WriteToPdf(pdf);
+
+            Assert.Equal(1, pdf.PageCount);
+            Assert.True(renamedStack.IsBinder);
+            var binders = new List<FolderViewModel>();
+            root.FindAllBinders(binders);
+            Assert.Same(renamedStack, binders.Single());
         }
 
         [Fact]

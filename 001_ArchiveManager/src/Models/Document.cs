@@ -35,8 +35,9 @@ namespace ArchiveManager.Models
             else
             {
                 FileSize = file.Length;
-                // A file with no extension also keeps the default category, since Substring(1)
-                // would have nothing to read.
+                // A file with no extension is Others, since Substring(1) would have nothing to
+                // read.
+                Category = DocumentCategory.Others;
                 if (file.Extension != "")
                 {
                     // The extension is upper-cased so "photo.Jpg" and "photo.JPG" both map to
@@ -178,9 +179,8 @@ namespace ArchiveManager.Models
             var image = GetRawImage();
             if (image == null)
                 return;
-            // FileMode.Create runs before the extension check, so an existing target is truncated
-            // even when the extension is unsupported.
-            using (FileStream fs = new FileStream(targetFile, FileMode.Create))
+            // The target is created after the extension check, so an unsupported extension leaves
+            // an existing target as it is.
             {
                 BitmapEncoder encoder;
                 switch (Path.GetExtension(targetFile).ToLower())
@@ -201,7 +201,8 @@ namespace ArchiveManager.Models
                         return;
                 }
                 encoder.Frames.Add(BitmapFrame.Create(image));
-                encoder.Save(fs);
+                using (FileStream fs = new FileStream(targetFile, FileMode.Create))
+                    encoder.Save(fs);
             }
         }
     }

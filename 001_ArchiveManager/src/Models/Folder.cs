@@ -113,14 +113,14 @@ namespace ArchiveManager.Models
         }
 
         /// <summary>
-        /// Returns a new Folder for the moved path; this instance and its parent's SubFolders list
-        /// still refer to the old path.
+        /// Returns a new Folder, or Binder for a binder, for the moved path; this instance still
+        /// refers to the old path.
         /// </summary>
         public Folder Rename(string newName)
         {
             string newPath = Path.Combine(Path.GetDirectoryName(FilePath), newName);
             Directory.Move(FilePath, newPath);
-            return new Folder(newPath);
+            return this is Binder ? new Binder(newPath) : new Folder(newPath);
         }
 
         /// <summary>

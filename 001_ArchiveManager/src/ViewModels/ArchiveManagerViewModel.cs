@@ -22,9 +22,9 @@ namespace ArchiveManager.ViewModels
         private readonly ObservableCollection<FolderViewModel> _navigationPath = new ObservableCollection<FolderViewModel>();
         private ReadOnlyCollection<ToolBarItem> _toolBarItems;
         private ReadOnlyCollection<MenuItem> _sortMenu;
-        private SortKey _sortMethod;
+        private SortKey _sortMethod = SortKey.ByTime;
         private MenuItem _previousSortMethod;
-        private SortKey _sortOption;
+        private SortKey _sortOption = SortKey.Descending;
         private MenuItem _previousSortOption;
         private ICommand _setCurrentFolder;
         private ICommand _openRecycleBin;
@@ -256,8 +256,8 @@ namespace ArchiveManager.ViewModels
                             }
                         });
 
-                    // _sortMethod and _sortOption are only set here, so sorting before SortMenu
-                    // has been read uses the enum defaults instead of ByTime and Descending.
+                    // _sortMethod and _sortOption start at ByTime and Descending, the items
+                    // marked here, so a folder opened before SortMenu is read sorts the same way.
                     _sortMethod = SortKey.ByTime;
                     _previousSortMethod = _sortMenu.First((x) => { return x.Tag == _sortMethod; });
 

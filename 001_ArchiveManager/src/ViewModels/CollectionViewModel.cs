@@ -418,6 +418,10 @@ namespace ArchiveManager.ViewModels
                         {
                             string[] files1 = new string[files.Count];
                             files.CopyTo(files1, 0);
+                            // Nothing is pasted where CanCopy refuses, such as a cut pasted into
+                            // the folder it came from, so the cut's callback deletes nothing.
+                            if (!_folder.CanCopy(files1))
+                                return;
                             // Only the documents that CopyFiles returns are added to the list.
                             _folder.CopyFiles(files1).ForEach(
                                 d => _documents.Add(d));
@@ -449,7 +453,7 @@ namespace ArchiveManager.ViewModels
             // Folders, binders included, cannot be stacked into a binder.
             if (_documents.Any(x => x.IsSelected && x as FolderViewModel != null))
             {
-                MessageBox.Show(Resources.Msg_StackWarning, Resources.Ttl_Warning, MessageBoxButton.OK);
+                MessageBox.Show(Resources.Msg_FolderWarning, Resources.Ttl_Warning, MessageBoxButton.OK);
                 return;
             }
 
@@ -490,7 +494,7 @@ namespace ArchiveManager.ViewModels
             // Only binders can be unstacked. Plain folders are refused.
             if (!binder.IsBinder)
             {
-                MessageBox.Show(Resources.Msg_UnstackWarning, Resources.Ttl_Warning, MessageBoxButton.OK);
+                MessageBox.Show(Resources.Msg_FolderWarning, Resources.Ttl_Warning, MessageBoxButton.OK);
                 return;
             }
             List<DocumentViewModel> newDocuments = _folder.CopyFiles(binder.GetLocalDocuments().Select(x => x.FilePath).ToArray());

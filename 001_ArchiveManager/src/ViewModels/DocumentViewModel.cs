@@ -27,10 +27,9 @@ namespace ArchiveManager.ViewModels
 		{
 			_document = doc;
 
-			// Integer division truncates each step, so 1536 bytes shows as "1KB", not "1.5KB"; the
-			// format's ".#" never adds a decimal.
+			// The size is divided as a double, so 1536 bytes shows as "1.5KB".
 			string[] sizes = { "B", "KB", "MB", "GB" };
-			long size = _document.FileSize;
+			double size = _document.FileSize;
 			// Sizes of 1024 GB or more fall through the loop and leave DisplaySize null.
 			for (int order = 0; order < sizes.Length; order++)
 			{

@@ -211,9 +211,9 @@ namespace ArchiveManager.ViewModels
             );
             if (subFolder)
             {
-                // Recurses through all descendants; each child adds its own documents and, in
-                // turn, its children's.
-                _children.ToList().ForEach(x => documents.AddRange(x.GetAllDocuments(category, true)));
+                // Recurses through the visible descendants (not the recycle bin); each child adds
+                // its own documents and, in turn, its children's.
+                _children.Where(x => x.IsVisible).ToList().ForEach(x => documents.AddRange(x.GetAllDocuments(category, true)));
             }
             return documents;
         }
@@ -228,9 +228,11 @@ namespace ArchiveManager.ViewModels
         internal override DocumentViewModel Rename(string newName)
         {
             // Renaming yields a new view model (and new child tree) that replaces this one at the
-            // same index in the parent, so the old instance must not be used afterwards. Requires
-            // a parent; RootFolder overrides this.
-            FolderViewModel newFolder = new FolderViewModel(_folder.Rename(newName), _parent);
+            // same index in the parent, in its view and its model, so the old instance must not be
+            // used afterwards. Requires a parent; RootFolder overrides this.
+            Folder renamed = _folder.Rename(newName);
+            _parent._folder.SubFolders[_parent._folder.SubFolders.IndexOf(_folder)] = renamed;
+            FolderViewModel newFolder = new FolderViewModel(renamed, _parent);
             _parent._children[_parent._children.IndexOf(this)] = newFolder;
             return newFolder;
         }
@@ -316,7 +318,7 @@ namespace ArchiveManager.ViewModels
                 return;
             }
 
-            _children.ToList().ForEach(x => x.FindAllBinders(list));
+            _children.Where(x => x.IsVisible).ToList().ForEach(x => x.FindAllBinders(list));
         }
         #endregion
 

@@ -99,8 +99,11 @@ namespace ArchiveManager.ViewModels
                     row = 0;
                 }
             }
-            // If all documents share one time, TimeSpan is zero and GetLocation divides by zero.
+            // If all documents share one time, the span is given a width so GetLocation does not
+            // divide by zero.
             TimeSpan = MaxTime - MinTime;
+            if (TimeSpan == TimeSpan.Zero)
+                TimeSpan = TimeSpan.FromSeconds(maxDensity);
             AutoScaling(TimeSpan);
             // Set last, since the StartTime setter repositions documents using TimeSpan and the
             // chosen scale.

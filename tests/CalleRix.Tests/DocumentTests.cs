@@ -2,12 +2,13 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using ArchiveManager.Models;
+using ArchiveManager.ViewModels;
 using PdfSharp.Pdf;
 using Xunit;
 
 namespace CalleRix.Tests
 {
-    public class PdfTests
+    public class DocumentTests
     {
         /// <summary>
         /// The drawn size and offset of each page's image, read from its content stream.
@@ -31,6 +32,29 @@ namespace CalleRix.Tests
             new Document(t.File("notes.txt")).WriteToPdf(pdf);
 
             Assert.Equal(new[] { "595 297 0 273", "100 50 247 396" }, Placements(pdf));
+        }
+
+        [Fact]
+        public void FileWithoutExtensionIsOthersAndAddsNoPage()
+        {
+            using var t = new TempTree();
+            using var pdf = new PdfDocument();
+            var readme = new Document(t.File("README"));
+
+            readme.WriteToPdf(pdf);
+
+            Assert.Equal(DocumentCategory.Others, readme.Category);
+            Assert.Empty(Placements(pdf));
+        }
+
+        [Fact]
+        public void SizeShowsOneDecimal()
+        {
+            using var t = new TempTree();
+
+            var document = new DocumentViewModel(new Document(t.File("data.bin", new string('x', 1536))));
+
+            Assert.Equal("1.5KB", document.DisplaySize);
         }
 
         [Fact]
