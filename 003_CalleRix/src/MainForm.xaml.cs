@@ -55,7 +55,7 @@ namespace CalleRix
                     if (f != null)
                         archiveViewModel.OpenImage(f, d);
                     else
-                        (archiveViewModel as CommandManagerViewModel).BackToDefaultView.Execute(null);
+                        (archiveViewModel as ArchiveManagerViewModel).BackToDefaultView.Execute(null);
                 };
                 archiveViewModel.GotoPresenterAction = () =>
                 {
