@@ -10,7 +10,7 @@ namespace ArchiveManager.Views
 
         static ToggleImageButton()
         {
-            // Look up a theme style keyed to this type; without it the RadioButton look applies.
+            // Takes its theme style, keyed to this type, from Themes/Generic.xaml.
             Control.DefaultStyleKeyProperty.OverrideMetadata(typeof(ToggleImageButton), new FrameworkPropertyMetadata(typeof(ToggleImageButton)));
             NormalImageProperty = DependencyProperty.Register("NormalImage", typeof(ImageSource), typeof(ToggleImageButton));
         }
