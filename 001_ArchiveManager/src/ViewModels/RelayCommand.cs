@@ -14,8 +14,6 @@ namespace ArchiveManager.ViewModels
 
         public RelayCommand(Action<object> execute, Predicate<object> canExecute = null)
         {
-            if (execute == null)
-                throw new ArgumentNullException("execute");
             _execute = execute;
             _canExecute = canExecute;
         }
