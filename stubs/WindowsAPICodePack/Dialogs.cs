@@ -1,5 +1,5 @@
 // Stands in for the Windows API Code Pack's CommonOpenFileDialog: only the members the archive
-// manager calls, handed on to the Windows Forms dialogs.
+// manager calls, handed on to the Windows Forms folder dialog.
 using System.Windows.Forms;
 
 namespace Microsoft.WindowsAPICodePack.Dialogs
@@ -17,25 +17,16 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 
         public string FileName { get; private set; }
 
+        /// <summary>
+        /// Picks a folder, the one mode the archive manager asks for (IsFolderPicker).
+        /// </summary>
         public CommonFileDialogResult ShowDialog()
         {
-            if (IsFolderPicker)
+            using (FolderBrowserDialog dlg = new FolderBrowserDialog())
             {
-                using (FolderBrowserDialog dlg = new FolderBrowserDialog())
-                {
-                    if (dlg.ShowDialog() != DialogResult.OK)
-                        return CommonFileDialogResult.Cancel;
-                    FileName = dlg.SelectedPath;
-                }
-            }
-            else
-            {
-                using (OpenFileDialog dlg = new OpenFileDialog())
-                {
-                    if (dlg.ShowDialog() != DialogResult.OK)
-                        return CommonFileDialogResult.Cancel;
-                    FileName = dlg.FileName;
-                }
+                if (dlg.ShowDialog() != DialogResult.OK)
+                    return CommonFileDialogResult.Cancel;
+                FileName = dlg.SelectedPath;
             }
             return CommonFileDialogResult.Ok;
         }
