@@ -48,7 +48,7 @@ namespace CalleRix.Tests
             Assert.Equal(new[] { "top.jpg" }, Names(root.GetAllDocuments(DocumentCategory.Image, false)));
             var binders = new List<FolderViewModel>();
             root.FindAllBinders(binders);
-            Assert.Equal(new[] { "stack" }, Names(binders));
+            Assert.Equal(new[] { "deleted stack", "stack" }, Names(binders));
         }
 
         [Fact]

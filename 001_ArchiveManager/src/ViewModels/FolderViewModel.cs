@@ -318,7 +318,7 @@ namespace ArchiveManager.ViewModels
                 return;
             }
 
-            _children.Where(x => x.IsVisible).ToList().ForEach(x => x.FindAllBinders(list));
+            _children.ToList().ForEach(x => x.FindAllBinders(list));
         }
         #endregion
 
