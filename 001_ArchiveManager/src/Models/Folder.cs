@@ -89,6 +89,9 @@ namespace ArchiveManager.Models
 
         public Folder CreateSubFolder(string name)
         {
+            // An existing sub-folder of that name is not created or listed again.
+            if (Directory.Exists(Path.Combine(FilePath, name)))
+                return null;
             DirectoryInfo subFolder = Directory.CreateDirectory(Path.Combine(FilePath, name));
             if (!subFolder.Exists)
                 return null;

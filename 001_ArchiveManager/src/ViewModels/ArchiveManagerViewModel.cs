@@ -186,20 +186,21 @@ namespace ArchiveManager.ViewModels
                 {
                     // Built once on first access. Stack, Unstack and Delete are enabled only in
                     // the collection view (index 0); the other tools act on the selection of
-                    // whichever view is active.
+                    // whichever view is active. None is enabled in view 0 until a collection is
+                    // loaded.
                     _toolBarItems = new ReadOnlyCollection<ToolBarItem>(
                         new ToolBarItem[]
                         {
-                            new ToolBarItem(Resources.Tbr_Stack, "/ArchiveManager;component/Images/stack.png", new RelayCommand((object p) => { DocumentCollection.Stack(); }, (object p) => { return _selectedViewIndex == 0; })),
-                            new ToolBarItem(Resources.Tbr_Unstack, "/ArchiveManager;component/Images/unstack.png", new RelayCommand((object p) => { DocumentCollection.Unstack(); }, (object p) => { return _selectedViewIndex == 0; })),
-                            new ToolBarItem(Resources.Tbr_Delete, "/ArchiveManager;component/Images/delete.png", new RelayCommand((object p) => { DocumentCollection.DeleteDocuments(_recycleBin); }, (object p) => { return _selectedViewIndex == 0; })),
+                            new ToolBarItem(Resources.Tbr_Stack, "/ArchiveManager;component/Images/stack.png", new RelayCommand((object p) => { DocumentCollection.Stack(); }, (object p) => { return _selectedViewIndex == 0 && _documentCollection != null; })),
+                            new ToolBarItem(Resources.Tbr_Unstack, "/ArchiveManager;component/Images/unstack.png", new RelayCommand((object p) => { DocumentCollection.Unstack(); }, (object p) => { return _selectedViewIndex == 0 && _documentCollection != null; })),
+                            new ToolBarItem(Resources.Tbr_Delete, "/ArchiveManager;component/Images/delete.png", new RelayCommand((object p) => { DocumentCollection.DeleteDocuments(_recycleBin); }, (object p) => { return _selectedViewIndex == 0 && _documentCollection != null; })),
                             new ToolBarItem("", "/ArchiveManager;component/Images/ToolBarSeparator.png", null),
-                            new ToolBarItem(Resources.Tbr_CreatePdf, "/ArchiveManager;component/Images/pdf.png", new RelayCommand((object p) => { ProcessPdf(); })),
-                            new ToolBarItem(Resources.Tbr_Ocr, "/ArchiveManager;component/Images/ocr.png", new RelayCommand((object p) => { ProcessOcr(); })),
-                            new ToolBarItem(Resources.Tbr_Export, "/ArchiveManager;component/Images/export.png", new RelayCommand((object p) => { ProcessExport(); })),
+                            new ToolBarItem(Resources.Tbr_CreatePdf, "/ArchiveManager;component/Images/pdf.png", new RelayCommand((object p) => { ProcessPdf(); }, CanProcessSelection)),
+                            new ToolBarItem(Resources.Tbr_Ocr, "/ArchiveManager;component/Images/ocr.png", new RelayCommand((object p) => { ProcessOcr(); }, CanProcessSelection)),
+                            new ToolBarItem(Resources.Tbr_Export, "/ArchiveManager;component/Images/export.png", new RelayCommand((object p) => { ProcessExport(); }, CanProcessSelection)),
                             new ToolBarItem("", "/ArchiveManager;component/Images/ToolBarSeparator.png", null),
-                            new ToolBarItem(Resources.Tbr_Email, "/ArchiveManager;component/Images/email.png", new RelayCommand((object p) => { ProcessEmail(); })),
-                            new ToolBarItem(Resources.Tbr_Print, "/ArchiveManager;component/Images/print.png", new RelayCommand((object p) => { ProcessPrint(); })),
+                            new ToolBarItem(Resources.Tbr_Email, "/ArchiveManager;component/Images/email.png", new RelayCommand((object p) => { ProcessEmail(); }, CanProcessSelection)),
+                            new ToolBarItem(Resources.Tbr_Print, "/ArchiveManager;component/Images/print.png", new RelayCommand((object p) => { ProcessPrint(); }, CanProcessSelection)),
                         });
                 }
                 return _toolBarItems;
@@ -270,7 +271,7 @@ namespace ArchiveManager.ViewModels
 
         /// <summary>
         /// Unchecks the previous key unless it was clicked again. The collection is re-sorted only
-        /// when the key actually changes.
+        /// when the key actually changes and one is loaded; a later one is sorted as it arrives.
         /// </summary>
         private void SelectSortMethod(MenuItem selected)
         {
@@ -279,7 +280,8 @@ namespace ArchiveManager.ViewModels
             if (_sortMethod != (SortKey)selected.Tag)
             {
                 _sortMethod = (SortKey)selected.Tag;
-                DocumentCollection.SortDocuments(_sortMethod, _sortOption);
+                if (DocumentCollection != null)
+                    DocumentCollection.SortDocuments(_sortMethod, _sortOption);
             }
             _previousSortMethod = selected;
         }
@@ -295,9 +297,19 @@ namespace ArchiveManager.ViewModels
             if (_sortOption != (SortKey)item.Tag)
             {
                 _sortOption = (SortKey)item.Tag;
-                DocumentCollection.SortDocuments(_sortMethod, _sortOption);
+                if (DocumentCollection != null)
+                    DocumentCollection.SortDocuments(_sortMethod, _sortOption);
             }
             _previousSortOption = item;
+        }
+
+        /// <summary>
+        /// The tools below read the selection of the active view, which in view 0 is the loaded
+        /// collection.
+        /// </summary>
+        private bool CanProcessSelection(object p)
+        {
+            return _selectedViewIndex != 0 || _documentCollection != null;
         }
 
         /// <summary>
@@ -334,16 +346,17 @@ namespace ArchiveManager.ViewModels
 
                     string outputFilePath = Path.Combine(Path.GetDirectoryName(documents.First(x => x.IsSelected).FilePath), name);
 
-                    PdfDocument pdf = new PdfDocument();
-                    documents.Where(x => x.IsSelected).ToList().ForEach(x => x.WriteToPdf(pdf));
-                    // No file is written and nothing is added when none of the selected documents
-                    // added a page.
-                    if (pdf.PageCount > 0)
+                    using (PdfDocument pdf = new PdfDocument())
                     {
-                        pdf.Save(outputFilePath);
-                        DocumentCollection.AddDocument(new Document(outputFilePath));
+                        documents.Where(x => x.IsSelected).ToList().ForEach(x => x.WriteToPdf(pdf));
+                        // No file is written and nothing is added when none of the selected
+                        // documents added a page.
+                        if (pdf.PageCount > 0)
+                        {
+                            pdf.Save(outputFilePath);
+                            DocumentCollection.AddDocument(new Document(outputFilePath));
+                        }
                     }
-                    pdf.Dispose();
                 }
             }
         }

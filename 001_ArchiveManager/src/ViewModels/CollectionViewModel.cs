@@ -349,6 +349,7 @@ namespace ArchiveManager.ViewModels
 
         private ICommand _copyCommand;
         private static System.Action _callback;
+        private static string[] _cutFiles;
         public ICommand CopyCommand
         {
             get
@@ -385,6 +386,7 @@ namespace ArchiveManager.ViewModels
                         });
                         Clipboard.SetFileDropList(files);
 
+                        _cutFiles = GetSelectedFiles();
                         IList<DocumentViewModel> selectedDocuments = _documents.Where(x => x.IsSelected).ToList();
                         // A cut only places paths on the clipboard; the documents are removed when
                         // a paste runs this callback. The selection is captured now, so selection
@@ -423,15 +425,19 @@ namespace ArchiveManager.ViewModels
                             if (!_folder.CanCopy(files1))
                                 return;
                             // Only the documents that CopyFiles returns are added to the list.
-                            _folder.CopyFiles(files1).ForEach(
+                            List<DocumentViewModel> pasted = _folder.CopyFiles(files1);
+                            pasted.ForEach(
                                 d => _documents.Add(d));
 
                             // The callback runs only after the files are copied into the target,
-                            // because RemoveDocument deletes the source files. It is cleared so a
-                            // second paste of the same list copies again but removes nothing more.
+                            // because RemoveDocument deletes the source files: only when the
+                            // clipboard still holds the cut files and every one was copied, none
+                            // being skipped for a name already here. It is cleared so a second
+                            // paste of the same list copies again but removes nothing more.
                             if (_callback != null)
                             {
-                                _callback();
+                                if (files1.SequenceEqual(_cutFiles) && pasted.Count == files1.Length)
+                                    _callback();
                                 _callback = null;
                             }
                         }
@@ -490,14 +496,15 @@ namespace ArchiveManager.ViewModels
                 return;
             }
 
-            FolderViewModel binder = _documents.First(x => x.IsSelected) as FolderViewModel;
+            FolderViewModel binder = _documents.First(x => x.IsSelected && x as FolderViewModel != null) as FolderViewModel;
             // Only binders can be unstacked. Plain folders are refused.
             if (!binder.IsBinder)
             {
                 MessageBox.Show(Resources.Msg_FolderWarning, Resources.Ttl_Warning, MessageBoxButton.OK);
                 return;
             }
-            List<DocumentViewModel> newDocuments = _folder.CopyFiles(binder.GetLocalDocuments().Select(x => x.FilePath).ToArray());
+            string[] files = binder.GetLocalDocuments().Select(x => x.FilePath).ToArray();
+            List<DocumentViewModel> newDocuments = _folder.CopyFiles(files);
             newDocuments.ForEach(x =>
                 {
                     // Each document goes in at the binder's current index, which pushes the binder
@@ -505,9 +512,10 @@ namespace ArchiveManager.ViewModels
                     // before the binder.
                     _documents.Insert(_documents.IndexOf(binder), x);
                 });
-            // The binder is removed only after its contents have been copied out, since
-            // RemoveDocument deletes it.
-            RemoveDocument(binder);
+            // The binder is removed only after its contents have been copied out, and only when
+            // none was skipped for a name already here, since RemoveDocument deletes it.
+            if (newDocuments.Count == files.Length)
+                RemoveDocument(binder);
         }
 
 

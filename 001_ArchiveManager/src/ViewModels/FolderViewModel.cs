@@ -263,7 +263,7 @@ namespace ArchiveManager.ViewModels
             {
                 // Refuses a drop of this folder onto itself or of items already directly inside
                 // it; exact, case-sensitive comparison.
-                if (file.Equals(FilePath) || Path.GetDirectoryName(file).Equals(FilePath))
+                if (file.Equals(FilePath) || FilePath.Equals(Path.GetDirectoryName(file)))
                 {
                     return false;
                 }
