@@ -38,13 +38,17 @@ namespace CalleRix
             AppDomain currentDomain = AppDomain.CurrentDomain;
             currentDomain.UnhandledException += (object s, UnhandledExceptionEventArgs e) =>
             {
-                var win = new ExceptionMessage()
+                // The report window is shown on the UI thread, whichever thread raised the error.
+                Dispatcher.Invoke(() =>
                 {
-                    TriageInfo = { Text = string.Format("{0}\n\nError Message:\n{1}\n", GetVersionInfo(), GetExceptionMessage(e.ExceptionObject as Exception)) },
-                    SupportInfo = { Text = "Please send the error to support@vendor.example or call support at 555-010-0100 for additional help.\n" }
-                };
+                    var win = new ExceptionMessage()
+                    {
+                        TriageInfo = { Text = string.Format("{0}\n\nError Message:\n{1}\n", GetVersionInfo(), GetExceptionMessage(e.ExceptionObject as Exception)) },
+                        SupportInfo = { Text = "Please send the error to support@vendor.example or call support at 555-010-0100 for additional help.\n" }
+                    };
 
-                win.ShowDialog();
+                    win.ShowDialog();
+                });
 
                 Environment.Exit(-1);
             };

@@ -80,8 +80,8 @@ namespace CalleRix
                     e.Cancel = true;
             };
 
-            // Check for update
-            if (config.AutoUpdate)
+            // Check for update; its notice is shown on the presenter screen, so not without one
+            if (config.AutoUpdate && Ctrler != null)
             {
                 Task.Factory.StartNew(() =>
                 {
