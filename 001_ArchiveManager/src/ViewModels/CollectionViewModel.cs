@@ -296,7 +296,16 @@ namespace ArchiveManager.ViewModels
                             RenameDocumentDlg dlg = new RenameDocumentDlg(document.DisplayName);
                             if (dlg.ShowDialog() == true)
                             {
-                                DocumentViewModel newDoc = document.Rename(dlg.NewName);
+                                // A name already taken here, or a folder's unchanged name, throws
+                                // and leaves the list as it is.
+                                DocumentViewModel newDoc = null;
+                                try
+                                {
+                                    newDoc = document.Rename(dlg.NewName);
+                                }
+                                catch
+                                {
+                                }
                                 if (newDoc != null)
                                 {
                                     // The renamed view model replaces the old one at the same
@@ -476,12 +485,13 @@ namespace ArchiveManager.ViewModels
             // example, "report.pdf" gives a binder named "report".
             FolderViewModel binder = _folder.CreateBinder(Path.GetFileNameWithoutExtension(firstDocument.FilePath));
             // The files are copied into the binder first because RemoveSelectedDocuments below
-            // deletes the originals.
-            binder.CopyFiles(GetSelectedFiles());
+            // deletes the originals, and only when none was skipped for a name already in it.
+            bool copiedAll = binder.CopyFiles(GetSelectedFiles()).Count == GetSelectedFiles().Length;
             // The binder is inserted before the selection is removed, while firstDocument's index
             // is still valid, so the binder takes the place of the first selected document.
             _documents.Insert(_documents.IndexOf(firstDocument), binder);
-            RemoveSelectedDocuments();
+            if (copiedAll)
+                RemoveSelectedDocuments();
         }
 
         internal void Unstack()

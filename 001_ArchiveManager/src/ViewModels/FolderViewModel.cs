@@ -420,7 +420,15 @@ namespace ArchiveManager.ViewModels
                                 RenameDocumentDlg dlg = new RenameDocumentDlg(DisplayName);
                                 if (dlg.ShowDialog() == true)
                                 {
-                                    Rename(dlg.NewName);
+                                    // A name already taken, or the unchanged name, throws and
+                                    // leaves the folder as it is.
+                                    try
+                                    {
+                                        Rename(dlg.NewName);
+                                    }
+                                    catch
+                                    {
+                                    }
                                 }
                             }
                         });
