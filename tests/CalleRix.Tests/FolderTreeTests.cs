@@ -62,6 +62,12 @@ namespace CalleRix.Tests
             Assert.True(binder.IsBinder);
             Assert.Equal(2, binder.CopyFiles(files).Count);
             files.ToList().ForEach(File.Delete);
+            // Stacking again onto the same name lists the binder once, in the tree and its folder.
+            binder = root.CreateBinder("p1");
+            Assert.Same(binder, root.SubFolders.Single());
+            var folder = new Folder(t.Root);
+            folder.CreateBinder("p1");
+            Assert.Single(folder.SubFolders);
 
             string[] pages = binder.GetLocalDocuments().Select(x => x.FilePath).Where(x => Path.GetFileName(x) != "_binder_").ToArray();
             Assert.Equal(new[] { "p1.jpg", "p2.jpg" }, Names(root.CopyFiles(pages)));

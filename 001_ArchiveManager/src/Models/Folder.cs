@@ -111,6 +111,8 @@ namespace ArchiveManager.Models
             File.WriteAllText(tplFile, "A");
             File.SetAttributes(tplFile, FileAttributes.Hidden);
             var binder = new Binder(subFolder.FullName);
+            // A folder of that name already listed here gives way to the binder, not listed twice.
+            _subFolders.Remove(_subFolders.FirstOrDefault(x => x.FilePath.Equals(binder.FilePath, System.StringComparison.CurrentCultureIgnoreCase)));
             _subFolders.Add(binder);
             return binder;
         }

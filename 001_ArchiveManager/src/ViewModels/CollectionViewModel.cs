@@ -484,6 +484,8 @@ namespace ArchiveManager.ViewModels
             // The binder is named after the first selected document without its extension. For
             // example, "report.pdf" gives a binder named "report".
             FolderViewModel binder = _folder.CreateBinder(Path.GetFileNameWithoutExtension(firstDocument.FilePath));
+            // A folder of that name already listed here gives way to the binder.
+            _documents.Remove(_documents.FirstOrDefault(x => x.FilePath.Equals(binder.FilePath, StringComparison.CurrentCultureIgnoreCase)));
             // The files are copied into the binder first because RemoveSelectedDocuments below
             // deletes the originals, and only when none was skipped for a name already in it.
             bool copiedAll = binder.CopyFiles(GetSelectedFiles()).Count == GetSelectedFiles().Length;

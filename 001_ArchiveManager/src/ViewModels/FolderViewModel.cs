@@ -304,6 +304,7 @@ namespace ArchiveManager.ViewModels
         internal FolderViewModel CreateBinder(string name)
         {
             FolderViewModel folder = new FolderViewModel(_folder.CreateBinder(name), this);
+            _children.Remove(_children.FirstOrDefault(x => x.FilePath.Equals(folder.FilePath, StringComparison.CurrentCultureIgnoreCase)));
             _children.Add(folder);
             return folder;
         }
